@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class TriggerKabu : MonoBehaviour
+{
+    public int kabupoe;//これで株の量を調整
+
+    void OnTriggerEnter2D(Collider2D collision)
+    {
+  
+        if (collision.CompareTag("Player"))
+        {
+            Kabu.GetKabu(kabupoe);
+           
+
+            Destroy(this.gameObject);
+
+        }
+
+    }
+
+
+}
