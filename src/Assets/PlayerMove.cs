@@ -147,18 +147,6 @@ public class PlayerMove : MonoBehaviour
             ThrowBomb();
             Cola = 0;
         }
-
-        if (activeParticle != null)
-        {
-            if (rigidbody2D.velocity.y > 0)
-            {
-                activeParticle.transform.position = transform.position;
-            }
-            else
-            {
-                Destroy(activeParticle);
-            }
-        }
     }
 
     void Jump()
