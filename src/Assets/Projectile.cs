@@ -39,9 +39,7 @@ public class Projectile : MonoBehaviour
             Enemy enemy = collision.GetComponent<Enemy>();
             if (enemy != null)
             {
-
-                double damage = speed * 10;
-                enemy.TakeDamage((int)damage); // 敵にダメージを与える
+                enemy.TakeDamage((int)(speed * 10)); // 敵にダメージを与える
             }
             Destroy(gameObject);
         }
