@@ -33,7 +33,7 @@ public static class Level
 
         var kabu = Make("Kabu", -4, 0.5f);
         Box(kabu, 1, 1).isTrigger = true;
-        kabu.AddComponent<TriggerKabu>().kabupoe = 10;
+        kabu.AddComponent<TriggerKabu>().kabupower = 10;
 
         var camera = Make("Main Camera", 0, 4);
         camera.AddComponent<Camera>();

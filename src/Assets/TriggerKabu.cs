@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class TriggerKabu : MonoBehaviour
 {
-    public int kabupoe;//これで株の量を調整
+    public int kabupower;//これで株の量を調整
 
     void OnTriggerEnter2D(Collider2D collision)
     {
   
         if (collision.CompareTag("Player"))
         {
-            Kabu.GetKabu(kabupoe);
+            Kabu.GetKabu(kabupower);
            
 
             Destroy(this.gameObject);
